@@ -447,7 +447,7 @@ namespace FjAutoInstall
                         {
                             if (bLog)
                                 tw.WriteLine(nFile);
-                            int lastSlashDex = nFile.LastIndexOf('\\');
+                            int lastSlashDex = nFile.LastIndexOf(Path.DirectorySeparatorChar);
                             sDirName = nFile.Substring(lastSlashDex + 1);
                             if (bLog)
                                 tw.WriteLine("New name = " + sDirName);
