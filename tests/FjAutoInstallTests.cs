@@ -183,6 +183,11 @@ namespace FjTests
             Assert.DoesNotContain("PostDelay", bar);
             Assert.Contains("Miscellaneous_ExclusiveInstall=1\n", bar);
             Assert.Equal("", Layout.Component(list, 3));
+
+            // An empty Ignore_PackageNameString ignores no package, and a run with no log still sets up
+            Layout.Config(work, "Ignore_PackageNameString=", "Logfile_ON=0");
+            Assert.Contains("setup stand-in started", Layout.Run(work, English, "/i"));
+            Assert.Contains("ExternalName=Baz Tool(", Layout.Component(List(work), 2));
         }
 
         [Fact]

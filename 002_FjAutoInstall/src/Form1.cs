@@ -73,7 +73,7 @@ namespace FjAutoInstall
         string sMsgInfError, sMsgNoDevinfo;
         bool bFAI = true;
         string sAILogName;
-        bool bLog = true;
+        bool bLog = false;
         TextWriter tw;
         string sLogPath;
         string sVersion;
@@ -248,6 +248,7 @@ namespace FjAutoInstall
                 }
                 finally
                 {
+                    inFile.Close();
                     if (tFile != null)
                         ((IDisposable)tFile).Dispose();
                 }
@@ -295,6 +296,7 @@ namespace FjAutoInstall
             Directory.SetCurrentDirectory(szCurDir + "\\BonusApps");
             if (bLog)
                 tw.WriteLine("Executing " + Directory.GetCurrentDirectory() + "\\Setup.exe");
+            int exitcode = 0;
             try
             {
                 System.Diagnostics.Process.Start(Directory.GetCurrentDirectory() + "\\setup.exe");
@@ -302,7 +304,7 @@ namespace FjAutoInstall
             }
             catch
             {
-
+                exitcode = 1;
             }
             if (bLog)
             {
@@ -310,7 +312,7 @@ namespace FjAutoInstall
                 tw.Close();
             }
 
-            Environment.Exit(0);
+            Environment.Exit(exitcode);
         }
         // Parse Readme File
         public void ReadValues()
@@ -430,7 +432,7 @@ namespace FjAutoInstall
                             sDirName = sRPackName.Replace(".7z", "");
                         }
 
-                        if (sRPackName.Contains(sIgnorePack))
+                        if (sIgnorePack.Length > 0 && sRPackName.Contains(sIgnorePack))
                         {
                             if (bLog)
                                 tw.WriteLine("Match found in Ignore list");
@@ -945,7 +947,7 @@ namespace FjAutoInstall
                 }
             }
 
-            if (sExclusiveInstall == "Yes")
+            if (sExclusiveInstall.Equals("Yes", StringComparison.OrdinalIgnoreCase))
             {
                 OciFile.WriteLine("Miscellaneous_ExclusiveInstall=1");
             }
@@ -1030,6 +1032,7 @@ namespace FjAutoInstall
                             }
                             lineCnt++;
                         }
+                        inFile.Close();
 
                     }
                     catch
