@@ -165,9 +165,7 @@ namespace FjAutoInstall
             // folder.
             szSrcDir = di.FullName;
 
-            CultureInfo cur;
-            cur = CultureInfo.CurrentCulture;
-            langid = cur.LCID;
+            langid = CultureInfo.CurrentCulture.LCID;
 
             SubCatCnt = 0;
             ReadIniFile();
@@ -250,7 +248,7 @@ namespace FjAutoInstall
                 {
                     inFile.Close();
                     if (tFile != null)
-                        ((IDisposable)tFile).Dispose();
+                        tFile.Dispose();
                 }
             }
 
@@ -731,9 +729,7 @@ namespace FjAutoInstall
 
         public string FindIniFilePath(string iniFileName)
         {
-            string sTemp;
-            sTemp = szCurDir + "\\" + iniFileName;
-            return sTemp;
+            return szCurDir + "\\" + iniFileName;
         }
 
         // Win32 Section
