@@ -720,7 +720,7 @@ namespace FjAutoInstall
                 _lListItem.HWIDS = IniReadValue(sSection, "HWIDs");
                 _lListItem.sInfValue = IniReadValue(sSection, "INF Filename");
           
-                GlobalVar._list1.Add(_lListItem);
+                GlobalVar._drivers.Add(_lListItem);
             }
             if (sPreCheck == "Yes")
                 bPreSelect = true;
@@ -1107,7 +1107,7 @@ namespace FjAutoInstall
                 if (bLog)
                     tw.WriteLine("No xml file was found for " + sRName);
                 // Search through config file for matching name
-                foreach (drvinfo lListItem in GlobalVar._list1)
+                foreach (drvinfo lListItem in GlobalVar._drivers)
                 {
                     if (lListItem.ExternalName == sRName)
                     {

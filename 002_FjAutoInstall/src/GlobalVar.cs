@@ -7,6 +7,6 @@ namespace FjAutoInstall
         // Dependencies read from the package xml files
         public static List<SoftwarePre> _software = new List<SoftwarePre>();
         // Software sections of Config.ini
-        public static List<drvinfo> _list1 = new List<drvinfo>();
+        public static List<drvinfo> _drivers = new List<drvinfo>();
     }
 }
